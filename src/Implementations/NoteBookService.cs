@@ -1,0 +1,46 @@
+using GALREVAN.Framework.Common;
+using GALREVAN.Framework.Common.Responses;
+using GALREVAN.Framework.DB;
+using GALREVAN.SProduction.Business.Interfaces;
+using GALREVAN.SProduction.DB;
+using GALREVAN.SProduction.Entities;
+using System;
+using System.Threading.Tasks;
+
+namespace GALREVAN.SProduction.Business.Implementations
+{
+    /// <summary>
+    /// Thin pass-through to the repository that adds no logic of its own, so filtering, caching and
+    /// not-found behaviour all come from the repository.
+    /// </summary>
+    public class NoteBookService : INoteBookService
+    {
+        private INoteBookRepository _bookRepository;
+        public NoteBookService(INoteBookRepository routingRepository)
+        {
+            _bookRepository = routingRepository;
+        }
+        public virtual async Task<Pagination<NoteBook>> GetFilterAsync(Guid applicationId, NoteBookQueryModel model)
+        {
+            return await _bookRepository.GetFilterAsync(applicationId, model);
+        }
+
+        public virtual async Task<NoteBookModel> FindAsync(Guid applicationId, Guid id)
+        {
+            // A missing notebook surfaces as the repository's ArgumentException carrying the
+            // not-found message.
+            return await _bookRepository.FindAsync(applicationId, id);
+        }
+
+        public virtual async Task<NoteBook> SaveAsync(Guid applicationId, NoteBookModel model, Guid actorId)
+        {
+            // Returns the saved notebook entity, not the model, so its steps are not included.
+            return await _bookRepository.SaveAsync(applicationId, model, actorId);
+        }
+
+        public virtual async Task<bool> DeleteManyAsync(Guid applicationId, Guid[] deleteIds)
+        {
+            return await _bookRepository.DeleteManyAsync(applicationId, deleteIds);
+        }
+    }
+}
