@@ -2,7 +2,7 @@ using GALREVAN.SProduction.Entities;
 using System;
 using System.Collections.Generic;
 using GALREVAN.Framework.Common;
-using GALREVAN.Metadata.Entities;
+using GALREVAN.Framework.Entities.Metadata;
 
 namespace GALREVAN.SProduction.Business
 {

@@ -1,4 +1,4 @@
-using GALREVAN.Metadata.Entities;
+using GALREVAN.Framework.Entities.Metadata;
 using GALREVAN.SProduction.Entities;
 using System;
 using System.Collections.Generic;

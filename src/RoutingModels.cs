@@ -1,5 +1,5 @@
 using GALREVAN.Framework.Common;
-using GALREVAN.Metadata.Entities;
+using GALREVAN.Framework.Entities.Metadata;
 using GALREVAN.SProduction.Entities;
 using System;
 using System.Collections.Generic;

@@ -66,6 +66,10 @@ namespace GALREVAN.SProduction.Business
 
             services.AddTransient<ILaborProtectionAllocationDetailServices, LaborProtectionAllocationDetailServices>();
             services.AddTransient<ILaborProtectionAllocationPlanning, LaborProtectionAllocationPlanningServices>();
+
+            services.AddTransient<INoteBookRepository, NoteBookRepository>();
+            services.AddTransient<INoteBookService, NoteBookService>();
+            services.AddTransient<IWorkflowUrlGenerator, WorkflowUrlGenerator>();
             return services;
         }
     }

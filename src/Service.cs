@@ -1,7 +1,6 @@
 using LinqKit;
 using Microsoft.EntityFrameworkCore;
 using GALREVAN.Framework.Common;
-using GALREVAN.Framework.DB.Extensions;
 using GALREVAN.SProduction.Business.Models;
 using GALREVAN.SProduction.DB;
 using GALREVAN.SProduction.Entities;
@@ -11,15 +10,6 @@ using System.Linq;
 using System.Threading.Tasks;
 namespace GALREVAN.SProduction.Business
 {
-    public interface IBomLaborProtectionService
-    {
-        Task<Pagination<BomlaborProtectionViewModel>> GetFilterAsync(Guid applicationId, BomlaborProtectionRequestModel queryModel);
-		Task<BomlaborProtectionViewModel> SaveAsync(Guid applicationId, BomLaborProtection model, List<BomLaborProtectionDetail> details, Guid actorId);
-        Task<BomlaborProtectionResponseModel> FindAsync(Guid Id);
-        Task<List<BomLaborProtection>> DeleteManyAsync(Guid[] deleteIds);
-        Task<BomlaborProtectionResponseModel> FindWithParamsAsync(BomlaborProtectionRequestModel model, Guid applicationId);
-    }
-
     public class BomLaborProtectionService : IBomLaborProtectionService
     {
         private readonly SProductionDbContext _dataContext;

@@ -3,7 +3,6 @@ using Microsoft.EntityFrameworkCore;
 using GALREVAN.Framework.Cache;
 using GALREVAN.Framework.Common;
 using GALREVAN.Framework.Business;
-using GALREVAN.Framework.DB.Extensions;
 using GALREVAN.BaseService.Business.Sequence;
 using GALREVAN.SProduction.Business.Interfaces;
 using GALREVAN.SProduction.Business.Models;
@@ -13,7 +12,6 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using System.Linq;
-using GALREVAN.Framework.DB;
 
 namespace GALREVAN.SProduction.Business.Implementations
 {
@@ -240,6 +238,7 @@ namespace GALREVAN.SProduction.Business.Implementations
                 // the routing of their template.
                 bomTempDetail.Id = Guid.NewGuid();
                 bomTempDetail.BomTempId = bomTemp.Id;
+                bomTempDetail.ApplicationId = applicationId;
                 bomTempDetail.RoutingId = bomTemp.RoutingId;
                 bomTempDetail.RoutingName = bomTemp.RoutingName;
                 bomTempDetail.CreatedByUserId = actorId;

@@ -3,12 +3,10 @@ using Microsoft.EntityFrameworkCore;
 using GALREVAN.Framework.Business;
 using GALREVAN.Framework.Cache;
 using GALREVAN.Framework.Common;
-using GALREVAN.Framework.DB.Extensions;
 using GALREVAN.Framework.Entities;
 using GALREVAN.Framework.Entities.Metadata;
 using GALREVAN.PIM.Business;
 using GALREVAN.PIM.Entities;
-using GALREVAN.PIM.Models;
 using GALREVAN.SProduction.Business.Interfaces;
 using GALREVAN.SProduction.Business.Services;
 using GALREVAN.SProduction.DB;
@@ -231,6 +229,7 @@ namespace GALREVAN.SProduction.Business.Implementations
             {
                 financeDetail.Id = Guid.NewGuid();
                 financeDetail.FinanceId = entity.Id;
+                financeDetail.ApplicationId = applicationId;
                 financeDetail.CreatedByUserId = actorId;
                 financeDetail.CreatedOnDate = DateTime.Now;
                 financeDetail.LastModifiedOnDate = DateTime.Now;
@@ -281,6 +280,96 @@ namespace GALREVAN.SProduction.Business.Implementations
             }
 
             return listVersion;
+        }
+
+        /// <summary>
+        /// Builds a finance plan of the given version: one detail per line of the bill of materials of
+        /// each production of the production master at the quantity's location, priced from PIM.
+        /// </summary>
+        public async Task<FinanceModel> CreateTreeFinance(Guid applicationId, DateTime time, Guid actorId, List<QuantityByRef> model, Guid productionMasterId, int version)
+        {
+            var finance = new Finance
+            {
+                Id = Guid.NewGuid(),
+                ApplicationId = applicationId,
+                TimeOfFinance = time,
+                Version = version,
+                CreatedByUserId = actorId,
+                CreatedOnDate = DateTime.Now,
+                LastModifiedByUserId = actorId,
+                LastModifiedOnDate = DateTime.Now
+            };
+
+            var productions = _dbContext.Productions.AsNoTracking()
+                .Where(x => x.ApplicationId == applicationId && x.ProductionMasterId == productionMasterId).ToList();
+            var rowsByProduction = new Dictionary<Guid, List<TempClass>>();
+            foreach (var production in productions)
+            {
+                rowsByProduction[production.Id] = (from line in _dbContext.BomTempLines.Where(x => x.BomTempId == production.BomTempId)
+                    join step in _dbContext.RoutingWorkcenters on line.OperationId equals step.Id
+                    join workCenter in _dbContext.WorkCenters on step.WorkCenterId equals workCenter.Id
+                    select new TempClass
+                    {
+                        WorkCenterId = workCenter.Id,
+                        WorkCenterName = workCenter.Name,
+                        ObjectId = line.ObjectId,
+                        ObjectName = line.ObjectName,
+                        ObjectType = line.ObjectType,
+                        ObjectGroup = line.ObjectGroup,
+                        BomQty = line.Quantity,
+                        BomTempId = line.BomTempId
+                    }).ToList();
+            }
+
+            var objectIds = rowsByProduction.Values.SelectMany(x => x).Select(x => x.ObjectId).Distinct().ToList();
+            var priceHistories = await _productProductService.GetListProductPriceHistory(objectIds);
+
+            var details = new List<FinanceDetail>();
+            foreach (var quantity in model)
+            {
+                foreach (var production in productions.Where(x => x.LocationSrcId == quantity.ReferenceId))
+                {
+                    var workOrders = _dbContext.WorkOrders.AsNoTracking().Where(x => x.ProductionId == production.Id).ToList();
+                    foreach (var row in rowsByProduction[production.Id])
+                    {
+                        var workOrder = workOrders.FirstOrDefault(x => x.WorkCenterId == row.WorkCenterId);
+                        var detail = new FinanceDetail
+                        {
+                            Id = Guid.NewGuid(),
+                            FinanceId = finance.Id,
+                            ApplicationId = applicationId,
+                            LocationId = quantity.ReferenceId,
+                            AttributeId = quantity.ProductAttributeId,
+                            ObjectGroup = row.ObjectGroup,
+                            ObjectType = row.ObjectType,
+                            ObjectId = row.ObjectId,
+                            ObjectName = row.ObjectName,
+                            BomQty = row.BomQty,
+                            ObjectAttributeValueQty = quantity.Quantity,
+                            WorkOrderPlanningQty = workOrder?.TotalQtyPlanned,
+                            Capacity = workOrder?.Capacity,
+                            UnitPrice = GetProductPriceHistory(priceHistories, row.ObjectId)?.Price,
+                            CreatedByUserId = actorId,
+                            CreatedOnDate = DateTime.Now,
+                            LastModifiedByUserId = actorId,
+                            LastModifiedOnDate = DateTime.Now
+                        };
+                        detail.TotalCost = Convert.ToDecimal(detail.UnitPrice) * detail.WorkOrderPlanningQty * detail.BomQty * detail.ObjectAttributeValueQty * detail.Capacity;
+                        details.Add(detail);
+                    }
+                }
+            }
+
+            finance.TotalCost = details.Sum(x => x.TotalCost ?? 0);
+            await _dbContext.Finances.AddAsync(finance);
+            await _dbContext.FinanceDetails.AddRangeAsync(details);
+            await _dbContext.SaveChangesAsync();
+
+            InvalidCache(applicationId);
+
+            var res = AutoMapperUtils.AutoMap<GALREVAN.SProduction.Entities.Finance, FinanceModel>(finance);
+            res.FinanceDetails = details;
+            return res;
         }
 
         public GALREVAN.PIM.Entities.ProductPriceHistory GetProductPriceHistory(IEnumerable<ProductPriceHistory> data,

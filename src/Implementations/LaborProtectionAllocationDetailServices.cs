@@ -1,14 +1,12 @@
 using System;
 using System.Collections.Generic;
-using System.Data.Entity;
+using Microsoft.EntityFrameworkCore;
 using System.Linq;
 using System.Threading.Tasks;
 using AutoMapper;
 using GALREVAN.Framework.Cache;
 using GALREVAN.Framework.Common;
-using GALREVAN.PIM.Business.Services;
 using GALREVAN.PIM.Entities;
-using GALREVAN.PIM.Models;
 using GALREVAN.SProduction.Business.Interfaces;
 using GALREVAN.SProduction.Business.Services;
 using GALREVAN.SProduction.DB;

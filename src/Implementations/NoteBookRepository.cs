@@ -2,9 +2,6 @@ using LinqKit;
 using Microsoft.EntityFrameworkCore;
 using GALREVAN.Framework.Business;
 using GALREVAN.Framework.Common;
-using GALREVAN.Framework.Common.Responses;
-using GALREVAN.Framework.DB;
-using GALREVAN.Framework.Services;
 using GALREVAN.SProduction.Business.Interfaces;
 using GALREVAN.SProduction.DB;
 using GALREVAN.SProduction.Entities;
@@ -51,7 +48,7 @@ namespace GALREVAN.SProduction.Business.Implementations
             {
                 // Starting from null and adding only Or branches means any one term matching any
                 // of the three fields keeps the row.
-                var predicate = PredicateBuilder.New<NoteBook>(null);
+                var predicate = PredicateBuilder.New<NoteBook>();
                 foreach (var textsSearch in model.ListTextSearch)
                 {
                     predicate = predicate.Or(x => (x.Code.ToLower().Contains(textsSearch.ToLower()) ||

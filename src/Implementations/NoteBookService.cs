@@ -1,6 +1,4 @@
 using GALREVAN.Framework.Common;
-using GALREVAN.Framework.Common.Responses;
-using GALREVAN.Framework.DB;
 using GALREVAN.SProduction.Business.Interfaces;
 using GALREVAN.SProduction.DB;
 using GALREVAN.SProduction.Entities;

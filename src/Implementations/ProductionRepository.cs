@@ -16,7 +16,6 @@ using System.Data;
 using GALREVAN.BaseService.Business.Sequence;
 using GALREVAN.Framework.Cache;
 using GALREVAN.Framework.Entities.Metadata;
-using GALREVAN.Framework.DB.Extensions;
 using GALREVAN.SProduction.Entities;
 
 namespace GALREVAN.SProduction.Business.Implementations
@@ -42,7 +41,7 @@ namespace GALREVAN.SProduction.Business.Implementations
         /// Filters combine with AND. A null filter is skipped, so an empty model pages through
         /// every order of the tenant.
         /// </summary>
-        public virtual async Task<Pagination<Production>> GetFilterAsync(Guid applicationId, ProductionQueryModel model)
+        public virtual async Task<Pagination<Production>> GetFilterAsync(Guid applicationId, Models.ProductionQueryModel model)
         {
             var query = _dbContext.Productions.Where(s => s.ApplicationId.Equals(applicationId));
 
@@ -102,7 +101,7 @@ namespace GALREVAN.SProduction.Business.Implementations
         /// Returns every matching row with no paging, untracked. The text search and date filters
         /// of GetFilterAsync are not applied here.
         /// </summary>
-        public virtual async Task<IEnumerable<Production>> ListAllAsync(Guid applicationId, ProductionQueryModel model)
+        public virtual async Task<IEnumerable<Production>> ListAllAsync(Guid applicationId, Models.ProductionQueryModel model)
         {
             var query = _dbContext.Productions.Where(s => s.ApplicationId.Equals(applicationId)).AsNoTracking();
 

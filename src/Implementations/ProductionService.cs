@@ -33,7 +33,7 @@ namespace GALREVAN.SProduction.Business.Implementations
             _workOrderRepository = workOrderRepository;
         }
 
-        public virtual async Task<Pagination<Production>> GetFilterAsync(Guid applicationId, ProductionQueryModel model)
+        public virtual async Task<Pagination<Production>> GetFilterAsync(Guid applicationId, Models.ProductionQueryModel model)
         {
             return await _productionRepository.GetFilterAsync(applicationId, model);
         }

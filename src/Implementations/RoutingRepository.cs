@@ -5,7 +5,6 @@ using GALREVAN.Framework.Cache;
 using GALREVAN.Framework.Business;
 using GALREVAN.Framework.Common;
 using GALREVAN.SProduction.Business.Interfaces;
-using GALREVAN.Framework.DB.Extensions;
 using System;
 using System.Collections.Generic;
 using System.Linq;

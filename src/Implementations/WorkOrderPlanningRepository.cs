@@ -1,7 +1,6 @@
 using GALREVAN.Framework.Business;
 using GALREVAN.Framework.Cache;
 using GALREVAN.Framework.Common;
-using GALREVAN.Framework.DB.Extensions;
 using GALREVAN.Framework.Entities;
 using GALREVAN.SProduction.Business.Interfaces;
 using GALREVAN.SProduction.Business.Models;

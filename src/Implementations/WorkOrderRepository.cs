@@ -3,7 +3,6 @@ using GALREVAN.BaseService.Business.Sequence;
 using GALREVAN.Framework.Business;
 using GALREVAN.Framework.Cache;
 using GALREVAN.Framework.Common;
-using GALREVAN.Framework.DB.Extensions;
 using GALREVAN.SProduction.Business.Interfaces;
 using GALREVAN.SProduction.Business.Models;
 using GALREVAN.SProduction.Entities;

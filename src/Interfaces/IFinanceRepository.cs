@@ -1,6 +1,5 @@
 using GALREVAN.Framework.Business;
 using GALREVAN.Framework.Common;
-using GALREVAN.Framework.Models.Workflow;
 using GALREVAN.SProduction.Business.Services;
 using GALREVAN.SProduction.Entities;
 using System;

@@ -1,5 +1,4 @@
 using GALREVAN.Framework.Common;
-using GALREVAN.Framework.Common.Responses;
 using GALREVAN.SProduction.Entities;
 using System;
 using System.Threading.Tasks;

@@ -19,13 +19,19 @@ namespace GALREVAN.SProduction.Business.Interfaces
         /// </summary>
         public const string Message_Lock = "ProductionIsLocked";
 
-        public Task<Pagination<Production>> GetFilterAsync(Guid applicationId, ProductionQueryModel model);
+        public Task<Pagination<Production>> GetFilterAsync(Guid applicationId, Models.ProductionQueryModel model);
 
         public Task<Production> CreateAsync(Guid applicationId, Production model, Guid actorId);
 
         public Task<Production> EditAsync(Guid applicationId, Production model, Guid actorId);
 
         public Task<Production> FindAsync(Guid applicationId, Guid Id);
+
+        /// <summary>
+        /// Completing a production completes its work orders; a locked one is refused with
+        /// Message_Lock.
+        /// </summary>
+        public Task<Production> UpdateStateAsync(Guid applicationId, string state, Guid id, Guid actorId);
 
         public Task<bool> DeleteManyAsync(Guid applicationId, Guid[] deleteIds);
 
