@@ -94,6 +94,9 @@ namespace GALREVAN.SProduction.Business
 
                 var listDetailDel = _dataContext.BomLaborProtectionDetail.Where(w => w.BomLaborProtectionId == model.Id);
                 _dataContext.BomLaborProtectionDetail.RemoveRange(listDetailDel);
+                // The old lines are removed before the sent ones are added, so lines that keep
+                // their ids can go back in.
+                await _dataContext.SaveChangesAsync();
             }
 
             if (details != null && details.Count > 0)
