@@ -46,8 +46,8 @@ namespace GALREVAN.SProduction.Business.Implementations
             }
             if (model.ListTextSearch != null && model.ListTextSearch.Count > 0)
             {
-                // Starting from null and adding only Or branches means any one term matching any
-                // of the three fields keeps the row.
+                // Starting from an empty predicate and adding only Or branches means any one term
+                // matching any of the three fields keeps the row.
                 var predicate = PredicateBuilder.New<NoteBook>();
                 foreach (var textsSearch in model.ListTextSearch)
                 {
