@@ -46,6 +46,10 @@ namespace GALREVAN.SProduction.Business
                     return cell.StringCellValue;
                 case CellType.Numeric:
                     return cell.NumericCellValue.ToString();
+                case CellType.Boolean:
+                    return cell.BooleanCellValue.ToString();
+                case CellType.Formula:
+                    return cell.CachedFormulaResultType switch { CellType.String => cell.StringCellValue, CellType.Numeric => cell.NumericCellValue.ToString(), CellType.Boolean => cell.BooleanCellValue.ToString(), _ => string.Empty };
                 case CellType.Blank:
                     return string.Empty;
                 default:

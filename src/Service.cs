@@ -160,7 +160,7 @@ namespace GALREVAN.SProduction.Business
             foreach (var id in deleteIds)
             {
                 BomlaborProtectionResponseModel responseModel = await this.FindAsync(id);
-                if (responseModel != null)
+                if (responseModel.Header != null)
                 {
                     var list = _dataContext.LaborProtectionAllocationDetail
                         .Where(x => x.BomLaborProtectionId == id).ToList();
@@ -234,7 +234,7 @@ namespace GALREVAN.SProduction.Business
         // generate code
         public string GenerateCode(Guid appId)
         {
-            var dataGet = _dataContext.BomLaborProtection.Where(x => x.ApplicationId == appId).ToList().OrderBy(x => x.Code).ToList();
+            var dataGet = _dataContext.BomLaborProtection.Where(x => x.ApplicationId == appId).ToList().OrderBy(x => x.Code?.Length).ThenBy(x => x.Code).ToList();
 
             if (dataGet.Count == 0)
             {
@@ -243,7 +243,7 @@ namespace GALREVAN.SProduction.Business
             else
             {
                 string tamp = dataGet.Last().Code;
-                var number = Int32.Parse(tamp.Substring(tamp.Length - 3));
+                var number = Int32.Parse(tamp.Substring(tamp.LastIndexOf('/') + 1));
                 var code = padLeadingZeros(number + 1);
 
                 return "BHLĐ/"+ code;

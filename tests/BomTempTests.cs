@@ -1,6 +1,7 @@
 using GALREVAN.Framework.Entities.Metadata;
 using GALREVAN.SProduction.Business.Interfaces;
 using GALREVAN.SProduction.Business.Models;
+using GALREVAN.SProduction.DB;
 using GALREVAN.SProduction.Entities;
 
 namespace GALREVAN.SProduction.Business.Tests
@@ -40,6 +41,8 @@ namespace GALREVAN.SProduction.Business.Tests
             found.BomTempDetails = new() { new() { ObjectId = salt } };
             await service().SaveAsync(host.App, found, host.Actor);
             Assert.Equal(salt, Assert.Single((await service().FindAsync(host.App, saved.Id)).BomTempDetails).ObjectId);
+            var stored = host.Get<SProductionDbContext>().BomTemps.Single(b => b.Id == saved.Id);
+            Assert.Equal((host.Actor, saved.CreatedOnDate), (stored.CreatedByUserId.Value, stored.CreatedOnDate));
         }
 
         [Fact]

@@ -123,14 +123,18 @@ namespace GALREVAN.SProduction.Business.Tests
             IFinanceRepository repository() => host.Get<IFinanceRepository>();
             var plan = await repository().SaveAsync(host.App, Plan(1, Time, new FinanceDetail()), host.Actor);
             var approver = Guid.NewGuid();
+            var edit = Plan(1, Time, new FinanceDetail());
+            edit.Id = plan.Id;
+            await repository().SaveAsync(host.App, edit, approver);
 
             await repository().UpdateStateFinance(host.App, plan.Id, "approved", host.Actor);
             await repository().UpdateWorkflowAsync(new WorkflowFinaceUpdateModel { DocumentId = plan.Id, WorkflowState = "signed", WorkflowStatus = "done" }, new RequestUser { UserId = approver });
-            Assert.Null(await repository().UpdateWorkflowAsync(new WorkflowFinaceUpdateModel { DocumentId = Guid.NewGuid() }, new RequestUser()));
+            await Assert.ThrowsAsync<ArgumentException>(() => repository().UpdateWorkflowAsync(new WorkflowFinaceUpdateModel { DocumentId = Guid.NewGuid() }, new RequestUser()));
             await repository().UpdateFinance(host.App, new Finance { Id = plan.Id, MetadataContentObjs = new() { new() { FieldName = "Note", FieldValues = "ok" } } });
 
             var found = await repository().FindAsync(host.App, plan.Id);
             Assert.Equal(("approved", "signed", "done", "ok"), (found.State, found.WorkflowState, found.WorkflowStatus, found.MetadataContentObjs.Single().FieldValues));
+            Assert.Equal((host.Actor, plan.CreatedOnDate), (found.CreatedByUserId.Value, found.CreatedOnDate));
             await Assert.ThrowsAsync<ArgumentException>(() => repository().UpdateStateFinance(Guid.NewGuid(), plan.Id, "approved", host.Actor));
 
             Assert.True(await repository().DeleteManyAsync(host.App, new[] { plan.Id }));

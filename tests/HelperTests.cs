@@ -19,7 +19,7 @@ namespace GALREVAN.SProduction.Business.Tests
             row.CreateCell(1).SetCellValue(3);
             row.CreateCell(2);
             row.CreateCell(3).SetCellValue(true);
-            Assert.Equal(new[] { "Gloves", "3", "", "", "" }, new[] { 0, 1, 2, 3, 4 }.Select(i => Helper.ConvertCellValueToString(row.GetCell(i))));
+            Assert.Equal(new[] { "Gloves", "3", "", "True", "" }, new[] { 0, 1, 2, 3, 4 }.Select(i => Helper.ConvertCellValueToString(row.GetCell(i))));
         }
     }
 }

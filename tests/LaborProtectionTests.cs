@@ -56,7 +56,7 @@ namespace GALREVAN.SProduction.Business.Tests
             var free = await service().SaveAsync(host.App, new BomLaborProtection { Name = "Free" }, new() { new() { ObjectId = Guid.NewGuid() } }, host.Actor);
             await host.Get<ILaborProtectionAllocationDetailServices>().SaveAsync(host.App, new LaborProtectionAllocationDetail { BomLaborProtectionId = used.Id }, host.Actor);
 
-            var deleted = await service().DeleteManyAsync(new[] { used.Id, free.Id });
+            var deleted = await service().DeleteManyAsync(new[] { used.Id, Guid.NewGuid(), free.Id });
 
             Assert.Equal(free.Id, Assert.Single(deleted).Id);
             Assert.Null((await service().FindAsync(free.Id)).Header);

@@ -1,4 +1,5 @@
 using GALREVAN.SProduction.Business.Interfaces;
+using GALREVAN.SProduction.DB;
 using GALREVAN.SProduction.Entities;
 
 namespace GALREVAN.SProduction.Business.Tests
@@ -21,6 +22,10 @@ namespace GALREVAN.SProduction.Business.Tests
             var found = await service().FindAsync(host.App, saved.Id);
             Assert.Equal(new[] { (1, false), (2, true) }, found.NoteBookDetails.Select(s => (s.Sequence, s.IsLast)));
             Assert.All(found.NoteBookDetails, s => Assert.Equal(company, s.CompanyId));
+            found.NoteBookDetails.Add(new NoteBookWorkcenter());
+            await service().SaveAsync(host.App, found, host.Actor);
+            Assert.Equal(new[] { false, false, true }, (await service().FindAsync(host.App, saved.Id)).NoteBookDetails.Select(s => s.IsLast));
+            Assert.Equal(host.Actor, host.Get<SProductionDbContext>().NoteBooks.Single(n => n.Id == saved.Id).CreatedByUserId);
             Assert.Equal(saved.Id, Assert.Single((await service().GetFilterAsync(host.App, new NoteBookQueryModel { ListTextSearch = new() { "DA NANG" } })).Content).Id);
         }
 

@@ -56,10 +56,9 @@ namespace GALREVAN.SProduction.Business.Tests
             var production = await service().CreateAsync(host.App, new Production { State = "draft", LocationSrcId = location, ProductionMasterId = master }, host.Actor);
             await service().CreateAsync(host.App, new Production { LocationSrcId = location }, host.Actor);
 
-            production.State = "confirmed";
-            await service().EditAsync(host.App, production, host.Actor);
+            await service().EditAsync(host.App, new Production { Id = production.Id, State = "confirmed", LocationSrcId = location, ProductionMasterId = master }, Guid.NewGuid());
             var match = Assert.Single(await service().FindByLocationAnProductionMaster(host.App, location, master));
-            Assert.Equal("confirmed", match.State);
+            Assert.Equal(("confirmed", host.Actor), (match.State, match.CreatedByUserId.Value));
 
             await service().UpdateProduction(host.App, new Production { Id = production.Id, MetadataContent = "[{\"FieldName\":\"Shift\",\"FieldValues\":\"night\"}]" });
             await service().UpdateProduction(host.App, new Production { Id = production.Id, MetadataContent = "" });

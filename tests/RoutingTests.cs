@@ -1,5 +1,6 @@
 using GALREVAN.SProduction.Business.Interfaces;
 using GALREVAN.SProduction.Business.Models;
+using GALREVAN.SProduction.DB;
 using GALREVAN.SProduction.Entities;
 
 namespace GALREVAN.SProduction.Business.Tests
@@ -29,6 +30,10 @@ namespace GALREVAN.SProduction.Business.Tests
 
             var page = await service.GetFilterAsync(host.App, new RoutingQueryModel { ListTextSearch = new() { "hai phong" } });
             Assert.Equal(3, Assert.Single(page.Content).RoutingDetails.Count);
+            found.RoutingDetails.Add(new RoutingWorkcenter { WorkCenterId = Guid.NewGuid() });
+            await host.Get<IRoutingService>().SaveAsync(host.App, found, host.Actor);
+            Assert.Equal(new[] { false, false, false, true }, (await host.Get<IRoutingService>().FindAsync(host.App, routing.Id)).RoutingDetails.Select(s => s.IsLast));
+            Assert.Equal(host.Actor, host.Get<SProductionDbContext>().Routings.Single(r => r.Id == routing.Id).CreatedByUserId);
 
             Assert.True(service.CheckExistCode(host.App, "RT-01"));
             Assert.False(service.CheckExistCode(host.App, "RT-01", routing.Id));

@@ -69,7 +69,9 @@ namespace GALREVAN.SProduction.Business.Tests
 
             var page = await service().GetWorkOrderPlaning(host.App, new WorkOrderPlanningQueryModel { ProductionId = production });
             Assert.Equal(new[] { 2, 1 }, orders.Select(o => page.Content.Single(c => c.Id == o.Id).PlanningDetails.Count));
-            Assert.Equal(orders[1].Id, (await service().FindAsync(host.App, single.Id)).WorkOrderId);
+            Assert.Equal((2, 1), (page.TotalRecords, page.TotalPages));
+            var moved = await service().FindAsync(host.App, single.Id);
+            Assert.Equal((orders[1].Id, host.Actor), (moved.WorkOrderId, moved.CreatedByUserId.Value));
             Assert.Equal(2, (await service().GetFilterAsync(host.App, new WorkOrderPlanningQueryModel { ListId = new() { many[0].Id, single.Id } })).NumberOfRecords);
 
             Assert.True(await service().DeleteManyAsync(host.App, new[] { many[0].Id }));

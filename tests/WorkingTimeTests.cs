@@ -22,6 +22,8 @@ namespace GALREVAN.SProduction.Business.Tests
             Assert.Equal(new[] { new DateTime(2026, 1, 2), new DateTime(2026, 1, 6) }, (await service().GetFilterAsync(host.App, new WorkingTimeQueryModel { Year = 2026 })).Select(d => d.WorkingDate));
             Assert.Equal(saved[0].Id, Assert.Single(await service().GetFilterAsync(host.App, new WorkingTimeQueryModel { StartDate = new DateTime(2026, 1, 3) })).Id);
             Assert.Equal(new DateTime(2025, 12, 31), (await service().FindAsync(host.App, saved[1].Id)).WorkingDate);
+            var updated = await service().FindAsync(host.App, saved[0].Id);
+            Assert.Equal((host.Actor, saved[0].CreatedOnDate), (updated.CreatedByUserId.Value, updated.CreatedOnDate));
 
             Assert.True(await service().DeleteManyAsync(host.App, new[] { saved[1].Id }));
             Assert.Null(await service().FindAsync(host.App, saved[1].Id));

@@ -135,10 +135,11 @@ namespace GALREVAN.SProduction.Business.Implementations
                 .Where(s => s.ObjectId == objectId)
                 .Where(s => s.MetadataContent.ToLower().Contains(metadata.ToLower()))
                 .ToList();
+            data = data.Where(s => DateTime.TryParse(s.MetadataContentObjs.Find(b => b.FieldName == "ActivateDate")?.FieldValues, out _)).ToList();
 
             // Keeps only templates whose "ActivateDate" metadata field falls in the requested year
             // and is already in the past. A template whose metadata lacks that field, or holds an
-            // unparsable date, makes the query throw as soon as it is enumerated.
+            // unparsable date, was dropped above.
             var datafn =
                 data
                 .Where(s => DateTime.Parse(s.MetadataContentObjs.Find(b => b.FieldName == "ActivateDate").FieldValues).Year == year)
@@ -216,9 +217,11 @@ namespace GALREVAN.SProduction.Business.Implementations
             else
             {
                 // The record is mapped again from the model instead of being copied from the row
-                // that was read. Any column the model leaves empty, such as the creator fields, is
-                // written back as the model holds it.
+                // that was read. Only the creator fields are kept from the stored row.
+                var stored = data;
                 data = AutoMapperUtils.AutoMap<BomTempModel, BomTemp>(model);
+                data.CreatedByUserId = stored.CreatedByUserId;
+                data.CreatedOnDate = stored.CreatedOnDate;
                 data.LastModifiedOnDate = DateTime.Now;
                 data.LastModifiedByUserId = actorId;
                 data.ApplicationId = applicationId;

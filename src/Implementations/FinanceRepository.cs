@@ -214,6 +214,8 @@ namespace GALREVAN.SProduction.Business.Implementations
             }
             else
             {
+                model.CreatedByUserId = existingEntity.CreatedByUserId;
+                model.CreatedOnDate = existingEntity.CreatedOnDate;
                 existingEntity = AutoMapperUtils.AutoMap<FinanceModel, Finance>(model);
                 existingEntity.LastModifiedOnDate = DateTime.Now;
                 existingEntity.LastModifiedByUserId = actorId;
@@ -436,14 +438,14 @@ namespace GALREVAN.SProduction.Business.Implementations
                     await _dbContext.SaveChangesAsync();
                     transaction.Commit();
 
-                    InvalidCache(model.DocumentId);
+                    InvalidCache(existRecord.ApplicationId);
 
                     return existRecord;
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
                     transaction.Rollback();
-                    return null;
+                    throw;
                 }
             }
         }

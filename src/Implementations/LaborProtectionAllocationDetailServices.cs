@@ -111,8 +111,10 @@ namespace GALREVAN.SProduction.Business.Implementations
                 }
                 else
                 {
-                    // The whole model is mapped over the found row, so every field, including
-                    // creation fields, takes the caller's values.
+                    // The whole model is mapped over the found row, so every field but the
+                    // creation fields takes the caller's values.
+                    model.CreatedByUserId = entity.CreatedByUserId;
+                    model.CreatedOnDate = entity.CreatedOnDate;
                     entity = AutoMapperUtils.AutoMap<LaborProtectionAllocationDetail, LaborProtectionAllocationDetail>(model);
 
                     entity.LastModifiedOnDate = DateTime.Now;
@@ -143,8 +145,7 @@ namespace GALREVAN.SProduction.Business.Implementations
         #endregion
 
         /// <summary>
-        /// Unknown Ids are skipped silently and the call still returns true; the cache is not
-        /// cleared here.
+        /// Unknown Ids are skipped silently and the call still returns true.
         /// </summary>
         public async Task<bool> DeleteManyAsync(Guid applicationId, Guid[] deleteIds)
         {
@@ -159,6 +160,7 @@ namespace GALREVAN.SProduction.Business.Implementations
             }
 
             await _dbContext.SaveChangesAsync();
+            InvalidCache(applicationId);
             return true;
         }
     }

@@ -44,6 +44,7 @@ namespace GALREVAN.SProduction.Business.Implementations
                 model.CreatedByUserId = actorId;
                 model.CreatedOnDate = DateTime.Now;
                 model.LastModifiedOnDate = DateTime.Now;
+                model.LastModifiedByUserId = actorId;
                 await _dbContext.LaborProtectionAllocation.AddAsync(model);
             }
             else

@@ -115,8 +115,11 @@ namespace GALREVAN.SProduction.Business.Implementations
             else
             {
                 // The update is built from the model again, so fields absent from the model are
-                // written as their defaults.
+                // written as their defaults; the creator fields are kept from the stored row.
+                var stored = enity;
                 enity = model.AutoMap<NoteBookModel, NoteBook>();
+                enity.CreatedByUserId = stored.CreatedByUserId;
+                enity.CreatedOnDate = stored.CreatedOnDate;
                 enity.LastModifiedOnDate = DateTime.Now;
                 enity.LastModifiedByUserId = actorId;
                 enity.ApplicationId = applicationId;
@@ -141,7 +144,7 @@ namespace GALREVAN.SProduction.Business.Implementations
                 item.CreatedOnDate = DateTime.Now;
                 item.LastModifiedOnDate = DateTime.Now;
                 item.LastModifiedByUserId = actorId;
-                if (item.Sequence == model.NoteBookDetails.Count) { item.IsLast = true; }
+                item.IsLast = item.Sequence == model.NoteBookDetails.Count;
 
                 index += 1;
             }

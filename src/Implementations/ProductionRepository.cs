@@ -155,8 +155,10 @@ namespace GALREVAN.SProduction.Business.Implementations
             {
 
                 // The update writes a mapped copy of the incoming model. The stored row is not
-                // merged, so every field comes from the caller. The returned model does not carry
-                // the LastModified values set here.
+                // merged, so every field but the creation fields comes from the caller. The
+                // returned model does not carry the LastModified values set here.
+                model.CreatedByUserId = existModel.CreatedByUserId;
+                model.CreatedOnDate = existModel.CreatedOnDate;
                 existModel = model.AutoMap<Production, Production>();
                 existModel.LastModifiedOnDate = DateTime.Now;
                 existModel.LastModifiedByUserId = actorId;
@@ -175,6 +177,7 @@ namespace GALREVAN.SProduction.Business.Implementations
         {
 
             var production = await _dbContext.Productions.Where(wc => wc.Id == id && wc.ApplicationId == applicationId).FirstOrDefaultAsync();
+            if (production == null) throw new ArgumentException("ProductionNotFound");
             _dbContext.Productions.Remove(production);
             await _dbContext.SaveChangesAsync();
             InvalidCache(applicationId);

@@ -156,7 +156,10 @@ namespace GALREVAN.SProduction.Business.Implementations
             }
             else
             {
+                var stored = existingEntity;
                 existingEntity = AutoMapperUtils.AutoMap<RoutingModel, Routing>(model);
+                existingEntity.CreatedByUserId = stored.CreatedByUserId;
+                existingEntity.CreatedOnDate = stored.CreatedOnDate;
                 existingEntity.LastModifiedOnDate = DateTime.Now;
                 existingEntity.LastModifiedByUserId = actorId;
                 existingEntity.ApplicationId = applicationId;
@@ -187,10 +190,7 @@ namespace GALREVAN.SProduction.Business.Implementations
                 detailItem.LastModifiedByUserId = actorId;
                 // Only the step whose sequence equals the list count is marked last; with three
                 // steps, only sequence 3.
-                if (detailItem.Sequence == model.RoutingDetails.Count)
-                {
-                    detailItem.IsLast = true;
-                }
+                detailItem.IsLast = detailItem.Sequence == model.RoutingDetails.Count;
                 seq += 1;
             }
             await _dbContext.RoutingWorkcenters.AddRangeAsync(model.RoutingDetails);

@@ -86,6 +86,8 @@ namespace GALREVAN.SProduction.Business.Implementations
             }
             else
             {
+                model.CreatedByUserId = entity.CreatedByUserId;
+                model.CreatedOnDate = entity.CreatedOnDate;
                 entity = AutoMapperUtils.AutoMap<WorkCenter, WorkCenter>(model);
                 entity.LastModifiedOnDate = DateTime.Now;
                 entity.LastModifiedByUserId = actorId;

@@ -71,8 +71,9 @@ namespace GALREVAN.SProduction.Business.Implementations
             else
             {
                 // Updates copy every mapped field from the incoming model, so fields the caller
-                // leaves unset overwrite stored values; creation date and creator come from the
-                // model as sent.
+                // leaves unset overwrite stored values; creation date and creator are kept.
+                model.CreatedByUserId = dbModel.CreatedByUserId;
+                model.CreatedOnDate = dbModel.CreatedOnDate;
                 dbModel = AutoMapperUtils.AutoMap<WorkOrderPlanning, WorkOrderPlanning>(model);
                 dbModel.LastModifiedOnDate = DateTime.Now;
                 dbModel.LastModifiedByUserId = actorId;
@@ -102,6 +103,8 @@ namespace GALREVAN.SProduction.Business.Implementations
                 }
                 else
                 {
+                    model.CreatedByUserId = dbModel.CreatedByUserId;
+                    model.CreatedOnDate = dbModel.CreatedOnDate;
                     dbModel = AutoMapperUtils.AutoMap<WorkOrderPlanning, WorkOrderPlanning>(model);
                     dbModel.LastModifiedOnDate = DateTime.Now;
                     dbModel.LastModifiedByUserId = actorId;
@@ -115,8 +118,7 @@ namespace GALREVAN.SProduction.Business.Implementations
         }
 
         /// <summary>
-        /// Pages work orders, not planning rows, then attaches each order's plans; the total count
-        /// is not copied into the result.
+        /// Pages work orders, not planning rows, then attaches each order's plans.
         /// </summary>
         public virtual async Task<Pagination<ProductionWorkOrderPlanningModel>> GetWorkOrderPlaning(Guid applicationId, WorkOrderPlanningQueryModel model)
         {
@@ -129,7 +131,10 @@ namespace GALREVAN.SProduction.Business.Implementations
             var result = new Pagination<ProductionWorkOrderPlanningModel>
             {
                 CurrentPage = organizations.CurrentPage,
-                PageSize = organizations.PageSize
+                PageSize = organizations.PageSize,
+                TotalPages = organizations.TotalPages,
+                TotalRecords = organizations.TotalRecords,
+                NumberOfRecords = organizations.NumberOfRecords
             };
             var output = new List<ProductionWorkOrderPlanningModel>();
             foreach(var workOrder in organizations.Content)

@@ -114,6 +114,8 @@ namespace GALREVAN.SProduction.Business.Implementations
             else
             {
                 // update
+                model.CreatedByUserId = entity.CreatedByUserId;
+                model.CreatedOnDate = entity.CreatedOnDate;
                 entity = AutoMapperUtils.AutoMap<WorkingTime, WorkingTime>(model);
                 entity.LastModifiedOnDate = DateTime.Now;
                 entity.LastModifiedByUserId = actorId;
