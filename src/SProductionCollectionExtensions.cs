@@ -26,10 +26,10 @@ namespace GALREVAN.SProduction.Business
             // Cache components are registered first, so the services registered below can have
             // them injected.
             services.RegisterCacheComponents(configuration);
-            var dbSetings = configuration.GetSection("SProductionDBSettings").Get<SProductionDBSettings>();
+            var dbSettings = configuration.GetSection("SProductionDBSettings").Get<SProductionDBSettings>();
             // The context is transient, so every repository resolved gets its own DbContext
             // instance and changes are not shared between repositories within one request.
-            services.AddDbContext<SProductionDbContext>(x => x.UseSqlServer(dbSetings.ConnectionString), ServiceLifetime.Transient);
+            services.AddDbContext<SProductionDbContext>(x => x.UseSqlServer(dbSettings.ConnectionString), ServiceLifetime.Transient);
 
             // Inject Repository and Services
             //Điều độ 

@@ -167,8 +167,8 @@ namespace GALREVAN.SProduction.Business
 
                     if (list == null || list.Count == 0)
                     {
-                        BomLaborProtection BomlaborProtection = AutoMapperUtils.GetIgnoreNullMapper<BomlaborProtectionResponseModel, BomLaborProtection>().Map<BomLaborProtection, BomLaborProtection>(responseModel.Header);
-                        listRecordAvailableDelete.Add(BomlaborProtection);
+                        BomLaborProtection bomLaborProtection = AutoMapperUtils.GetIgnoreNullMapper<BomlaborProtectionResponseModel, BomLaborProtection>().Map<BomLaborProtection, BomLaborProtection>(responseModel.Header);
+                        listRecordAvailableDelete.Add(bomLaborProtection);
                     }
                 }
             }
@@ -188,15 +188,15 @@ namespace GALREVAN.SProduction.Business
         public async Task<BomlaborProtectionResponseModel> FindWithParamsAsync(BomlaborProtectionRequestModel model, Guid applicationId)
         {
             DateTime currentDate = DateTime.Now;
-            var ListBomlaborProtection = _dataContext.BomLaborProtection.Where(x => x.ApplicationId == applicationId && x.EmployeeTypeCode == model.EmployeeTypeCode).AsNoTracking().ToList();
+            var listBomLaborProtection = _dataContext.BomLaborProtection.Where(x => x.ApplicationId == applicationId && x.EmployeeTypeCode == model.EmployeeTypeCode).AsNoTracking().ToList();
             var bomLaborProtection = new BomLaborProtection();
-            if(ListBomlaborProtection.Count > 0)
+            if(listBomLaborProtection.Count > 0)
             {
                 // lọc theo năm
-                bomLaborProtection = ListBomlaborProtection.Where(x => x.FromDate.Year == model.Year).Where(x => x.FromDate.CompareTo(currentDate) < 0).OrderByDescending(x => x.FromDate).FirstOrDefault();
+                bomLaborProtection = listBomLaborProtection.Where(x => x.FromDate.Year == model.Year).Where(x => x.FromDate.CompareTo(currentDate) < 0).OrderByDescending(x => x.FromDate).FirstOrDefault();
                 if (bomLaborProtection is null)
                 {
-                    bomLaborProtection = ListBomlaborProtection.Where(x => x.FromDate.CompareTo(currentDate) < 0).OrderByDescending(x => x.FromDate).FirstOrDefault();
+                    bomLaborProtection = listBomLaborProtection.Where(x => x.FromDate.CompareTo(currentDate) < 0).OrderByDescending(x => x.FromDate).FirstOrDefault();
                 }
                 if (bomLaborProtection != null)
                 {
@@ -242,8 +242,8 @@ namespace GALREVAN.SProduction.Business
             }
             else
             {
-                string tamp = dataGet.Last().Code;
-                var number = Int32.Parse(tamp.Substring(tamp.LastIndexOf('/') + 1));
+                string lastCode = dataGet.Last().Code;
+                var number = Int32.Parse(lastCode.Substring(lastCode.LastIndexOf('/') + 1));
                 var code = padLeadingZeros(number + 1);
 
                 return "BHLĐ/"+ code;
@@ -253,10 +253,10 @@ namespace GALREVAN.SProduction.Business
 
         public string padLeadingZeros(int num)
         {
-            var stringS = num.ToString();
-            while (stringS.Length < 3)
-                stringS = "0" + stringS;
-            return stringS;
+            var padded = num.ToString();
+            while (padded.Length < 3)
+                padded = "0" + padded;
+            return padded;
         }
         
     }

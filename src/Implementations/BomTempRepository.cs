@@ -106,13 +106,13 @@ namespace GALREVAN.SProduction.Business.Implementations
                 var item = AutoMapperUtils.AutoMap<BomTempLine, BomTempLineModel>(detail);
                 // The work centre is copied from the line's routing operation. A line whose
                 // operation no longer exists keeps the work centre the mapping gave it.
-                var detailLine = _dbContext.RoutingWorkcenters
+                var operation = _dbContext.RoutingWorkcenters
                       .Where(s => s.Id == detail.OperationId)
                       .FirstOrDefault();
 
-                if (detailLine != null)
+                if (operation != null)
                 {
-                    item.WorkCenterId = detailLine.WorkCenterId;
+                    item.WorkCenterId = operation.WorkCenterId;
                 }
 
                 details.Add(item);
@@ -140,18 +140,18 @@ namespace GALREVAN.SProduction.Business.Implementations
             // Keeps only templates whose "ActivateDate" metadata field falls in the requested year
             // and is already in the past. A template whose metadata lacks that field, or holds an
             // unparsable date, was dropped above.
-            var datafn =
+            var dataInYear =
                 data
                 .Where(s => DateTime.Parse(s.MetadataContentObjs.Find(b => b.FieldName == "ActivateDate").FieldValues).Year == year)
                 .Where(s => DateTime.Parse(s.MetadataContentObjs.Find(b => b.FieldName == "ActivateDate").FieldValues).CompareTo(currentDate) < 0);
 
             var bomTemp = new BomTemp();
-            if (datafn != null && datafn.Count() != 0)
+            if (dataInYear != null && dataInYear.Count() != 0)
             {
                 // The closest-past activation date wins. Ordering by the time elapsed since
                 // activation puts a template activated 2 days ago ahead of one activated 40 days
                 // ago.
-                bomTemp = datafn.Where(s => DateTime.Parse(s.MetadataContentObjs.Find(b => b.FieldName == "ActivateDate").FieldValues).CompareTo(currentDate) < 0)
+                bomTemp = dataInYear.Where(s => DateTime.Parse(s.MetadataContentObjs.Find(b => b.FieldName == "ActivateDate").FieldValues).CompareTo(currentDate) < 0)
                                 .OrderBy(s => DateTime.Now - DateTime.Parse(s.MetadataContentObjs.Find(a => a.FieldName == "ActivateDate").FieldValues))
                                 .FirstOrDefault();
             }
@@ -180,13 +180,13 @@ namespace GALREVAN.SProduction.Business.Implementations
             foreach (var detail in listDetail)
             {
                 var item = AutoMapperUtils.AutoMap<BomTempLine, BomTempLineModel>(detail);
-                var detailLine = _dbContext.RoutingWorkcenters
+                var operation = _dbContext.RoutingWorkcenters
                       .Where(s => s.Id == detail.OperationId)
                       .FirstOrDefault();
 
-                if (detailLine != null)
+                if (operation != null)
                 {
-                    item.WorkCenterId = detailLine.WorkCenterId;
+                    item.WorkCenterId = operation.WorkCenterId;
                 }
 
                 details.Add(item);
@@ -296,8 +296,8 @@ namespace GALREVAN.SProduction.Business.Implementations
         }
         public void InvalidCache(Guid applicationId)
         {
-            var ckList = BuildCacheKey(applicationId);
-            _cacheService.Remove(ckList);
+            var cacheKey = BuildCacheKey(applicationId);
+            _cacheService.Remove(cacheKey);
         }
 
         private string BuildCacheKey(Guid applicationId)

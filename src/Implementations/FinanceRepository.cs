@@ -49,17 +49,17 @@ namespace GALREVAN.SProduction.Business.Implementations
 
             var sort = QueryUtils.FormatSortInput(model.Sort);
 
-            var productionMasters =
+            var finances =
                 await query.GetPagedOrderAsync(model.CurrentPage ?? 1, pageSize: model.PageSize ?? 20, sort);
 
             var response = new Pagination<FinanceModel>()
             {
-                CurrentPage = productionMasters.CurrentPage,
-                PageSize = productionMasters.PageSize,
+                CurrentPage = finances.CurrentPage,
+                PageSize = finances.PageSize,
             };
 
             var data = new List<FinanceModel>();
-            foreach (var item in productionMasters.Content)
+            foreach (var item in finances.Content)
             {
                 var details = _dbContext.FinanceDetails.Where(s => s.FinanceId == item.Id).ToList();
                 var add = AutoMapperUtils.AutoMap<GALREVAN.SProduction.Entities.Finance, FinanceModel>(item);
@@ -85,10 +85,10 @@ namespace GALREVAN.SProduction.Business.Implementations
                 query = query.Where(s => s.TimeOfFinance.Year == model.Year);
             }
 
-            var productionMasters = query.ToArray();
+            var finances = query.ToArray();
 
             var response = new List<FinanceModel>();
-            foreach (var item in productionMasters)
+            foreach (var item in finances)
             {
                 var details = _dbContext.FinanceDetails.Where(s => s.FinanceId == item.Id).ToList();
                 var add = AutoMapperUtils.AutoMap<GALREVAN.SProduction.Entities.Finance, FinanceModel>(item);

@@ -149,9 +149,9 @@ namespace GALREVAN.SProduction.Business.Implementations
         /// </summary>
         public async Task<bool> DeleteManyAsync(Guid applicationId, Guid[] deleteIds)
         {
-            foreach (var Id in deleteIds)
+            foreach (var id in deleteIds)
             {
-                var entity = await FindAsync(applicationId, Id);
+                var entity = await FindAsync(applicationId, id);
                 if (entity != null)
                 {
                     _dbContext.LaborProtectionAllocationDetail.Remove(entity);

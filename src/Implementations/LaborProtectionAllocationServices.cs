@@ -101,9 +101,9 @@ namespace GALREVAN.SProduction.Business.Implementations
         /// </summary>
         public async Task<bool> DeleteManyAsync(Guid applicationId, Guid[] deleteIds)
         {
-            foreach (var Id in deleteIds)
+            foreach (var id in deleteIds)
             {
-                var entity = await FindAsync(applicationId, Id);
+                var entity = await FindAsync(applicationId, id);
                 if (entity != null)
                 {
                     _dbContext.LaborProtectionAllocation.Remove(entity);
@@ -121,17 +121,17 @@ namespace GALREVAN.SProduction.Business.Implementations
         /// </summary>
         public async Task<List<Guid>> GetListBaseCategoryAvailableDelete(Guid applicationId,List<Guid> baseCategoryIds)
         {
-            var listBaseCateogryAvailableDelete = new List<Guid>();
+            var listBaseCategoryAvailableDelete = new List<Guid>();
             foreach (var id in baseCategoryIds)
             {
                     // One query per Id, each loading all matching rows only to count them.
                     if ((await _dbContext.LaborProtectionAllocation
                        .Where(x => x.ApplicationId == applicationId &&(x.MaintenanceGroupId == id)).ToListAsync()).Count == 0)
                        {
-                            listBaseCateogryAvailableDelete.Add(id);
+                            listBaseCategoryAvailableDelete.Add(id);
                        } 
             }
-            return listBaseCateogryAvailableDelete;
+            return listBaseCategoryAvailableDelete;
         }
 
         #region SupportFunctions

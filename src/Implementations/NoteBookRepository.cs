@@ -100,34 +100,34 @@ namespace GALREVAN.SProduction.Business.Implementations
         {
 
             //Save NoteBook
-            var enity = _dbContext.NoteBooks.Where(s => s.Id == model.Id && s.ApplicationId == applicationId).AsNoTracking().FirstOrDefault();
-            var NoteBookNew = model.AutoMap<NoteBookModel, NoteBook>();
-            if (enity == null)
+            var entity = _dbContext.NoteBooks.Where(s => s.Id == model.Id && s.ApplicationId == applicationId).AsNoTracking().FirstOrDefault();
+            var newNoteBook = model.AutoMap<NoteBookModel, NoteBook>();
+            if (entity == null)
             {
                 // A new notebook always gets a fresh id, whatever id the model carried.
-                NoteBookNew.Id = Guid.NewGuid();
-                NoteBookNew.ApplicationId = applicationId;
-                NoteBookNew.CreatedByUserId = actorId;
-                NoteBookNew.CreatedOnDate = DateTime.Now;
-                NoteBookNew.LastModifiedOnDate = DateTime.Now;
-                await _dbContext.NoteBooks.AddAsync(NoteBookNew);
+                newNoteBook.Id = Guid.NewGuid();
+                newNoteBook.ApplicationId = applicationId;
+                newNoteBook.CreatedByUserId = actorId;
+                newNoteBook.CreatedOnDate = DateTime.Now;
+                newNoteBook.LastModifiedOnDate = DateTime.Now;
+                await _dbContext.NoteBooks.AddAsync(newNoteBook);
             }
             else
             {
                 // The update is built from the model again, so fields absent from the model are
                 // written as their defaults; the creator fields are kept from the stored row.
-                var stored = enity;
-                enity = model.AutoMap<NoteBookModel, NoteBook>();
-                enity.CreatedByUserId = stored.CreatedByUserId;
-                enity.CreatedOnDate = stored.CreatedOnDate;
-                enity.LastModifiedOnDate = DateTime.Now;
-                enity.LastModifiedByUserId = actorId;
-                enity.ApplicationId = applicationId;
-                _dbContext.NoteBooks.Update(enity);
+                var stored = entity;
+                entity = model.AutoMap<NoteBookModel, NoteBook>();
+                entity.CreatedByUserId = stored.CreatedByUserId;
+                entity.CreatedOnDate = stored.CreatedOnDate;
+                entity.LastModifiedOnDate = DateTime.Now;
+                entity.LastModifiedByUserId = actorId;
+                entity.ApplicationId = applicationId;
+                _dbContext.NoteBooks.Update(entity);
             }
 
             //Save NoteBookDetail
-            var noteBookDetails = _dbContext.NoteBookWorkCenters.Where(s => s.NoteBookId == NoteBookNew.Id);
+            var noteBookDetails = _dbContext.NoteBookWorkCenters.Where(s => s.NoteBookId == newNoteBook.Id);
             // Old steps are removed before the new list is added, so steps dropped by the caller
             // do not survive.
             _dbContext.NoteBookWorkCenters.RemoveRange(noteBookDetails);
@@ -135,8 +135,8 @@ namespace GALREVAN.SProduction.Business.Implementations
             foreach (var item in model.NoteBookDetails)
             {
                 if (item.Id == Guid.Empty) { item.Id = Guid.NewGuid(); };
-                item.NoteBookId = NoteBookNew.Id;
-                item.CompanyId = NoteBookNew.CompanyId;
+                item.NoteBookId = newNoteBook.Id;
+                item.CompanyId = newNoteBook.CompanyId;
                 // Sequence follows list position: with three steps they get 1, 2 and 3, and only
                 // the third is marked IsLast.
                 item.Sequence = index;
@@ -159,7 +159,7 @@ namespace GALREVAN.SProduction.Business.Implementations
             // the save.
             InvalidCache(applicationId);
 
-            return NoteBookNew;
+            return newNoteBook;
         }
 
         /// <summary>
@@ -170,13 +170,13 @@ namespace GALREVAN.SProduction.Business.Implementations
         {
             foreach (var id in deleteIds)
             {
-                var routing = await _dbContext.NoteBooks.FirstOrDefaultAsync(x => x.ApplicationId == applicationId && x.Id == id);
+                var noteBook = await _dbContext.NoteBooks.FirstOrDefaultAsync(x => x.ApplicationId == applicationId && x.Id == id);
                 // This query is only built here; it is not executed until RemoveRange enumerates
                 // it.
-                var noteBookDetails = _dbContext.NoteBookWorkCenters.Where(s => s.NoteBookId == routing.Id);
-                if (routing == null) throw new ArgumentException(INoteBookRepository.Message_NotFound);
+                var noteBookDetails = _dbContext.NoteBookWorkCenters.Where(s => s.NoteBookId == noteBook.Id);
+                if (noteBook == null) throw new ArgumentException(INoteBookRepository.Message_NotFound);
 
-                _dbContext.NoteBooks.Remove(routing);
+                _dbContext.NoteBooks.Remove(noteBook);
                 _dbContext.NoteBookWorkCenters.RemoveRange(noteBookDetails);
             }
             await this._dbContext.SaveChangesAsync();

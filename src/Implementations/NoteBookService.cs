@@ -13,32 +13,32 @@ namespace GALREVAN.SProduction.Business.Implementations
     /// </summary>
     public class NoteBookService : INoteBookService
     {
-        private INoteBookRepository _bookRepository;
-        public NoteBookService(INoteBookRepository routingRepository)
+        private INoteBookRepository _noteBookRepository;
+        public NoteBookService(INoteBookRepository noteBookRepository)
         {
-            _bookRepository = routingRepository;
+            _noteBookRepository = noteBookRepository;
         }
         public virtual async Task<Pagination<NoteBook>> GetFilterAsync(Guid applicationId, NoteBookQueryModel model)
         {
-            return await _bookRepository.GetFilterAsync(applicationId, model);
+            return await _noteBookRepository.GetFilterAsync(applicationId, model);
         }
 
         public virtual async Task<NoteBookModel> FindAsync(Guid applicationId, Guid id)
         {
             // A missing notebook surfaces as the repository's ArgumentException carrying the
             // not-found message.
-            return await _bookRepository.FindAsync(applicationId, id);
+            return await _noteBookRepository.FindAsync(applicationId, id);
         }
 
         public virtual async Task<NoteBook> SaveAsync(Guid applicationId, NoteBookModel model, Guid actorId)
         {
             // Returns the saved notebook entity, not the model, so its steps are not included.
-            return await _bookRepository.SaveAsync(applicationId, model, actorId);
+            return await _noteBookRepository.SaveAsync(applicationId, model, actorId);
         }
 
         public virtual async Task<bool> DeleteManyAsync(Guid applicationId, Guid[] deleteIds)
         {
-            return await _bookRepository.DeleteManyAsync(applicationId, deleteIds);
+            return await _noteBookRepository.DeleteManyAsync(applicationId, deleteIds);
         }
     }
 }

@@ -65,16 +65,16 @@ namespace GALREVAN.SProduction.Business.Implementations
         /// </summary>
         public virtual async Task<Production> UpdateStateAsync(Guid applicationId, string state, Guid id, Guid actorId)
         {
-            var Production = await FindAsync(applicationId, id);
-            if (Production == null) throw new ArgumentException("ProductionNotFound");
-            if (Production.IsLocked) throw new ArgumentException("ProductionIsLocked");
-            Production.State = state;
+            var production = await FindAsync(applicationId, id);
+            if (production == null) throw new ArgumentException("ProductionNotFound");
+            if (production.IsLocked) throw new ArgumentException("ProductionIsLocked");
+            production.State = state;
 
             // On completion, every work order with this ProductionId is marked "completed" before
             // the order itself is saved. If the order save fails afterwards, the work orders stay
             // completed, because the two saves are separate.
-            if(Production.State == ProductionState.Completed) {
-                var workOrders = await _workOrderRepository.ListAllAsync(applicationId, new WorkOrderQueryModel{ProductionId = Production.Id});
+            if(production.State == ProductionState.Completed) {
+                var workOrders = await _workOrderRepository.ListAllAsync(applicationId, new WorkOrderQueryModel{ProductionId = production.Id});
                 foreach (var workOrder in workOrders)
                 {
                     workOrder.State = "completed";
@@ -83,7 +83,7 @@ namespace GALREVAN.SProduction.Business.Implementations
             }
             // Saving goes through the upsert path. The order exists, so it is updated in full from
             // the fetched entity with the new state.
-            return await _productionRepository.SaveAsync(applicationId, Production, actorId);
+            return await _productionRepository.SaveAsync(applicationId, production, actorId);
         }
 
         public virtual async Task<bool> DeleteManyAsync(Guid applicationId, Guid[] deleteIds)

@@ -127,17 +127,17 @@ namespace GALREVAN.SProduction.Business.Implementations
             {
                 query = query.Where(s => s.ProductionId == model.ProductionId);
             }
-            var organizations = await query.GetPagedAsync(model.CurrentPage ?? 1, model.PageSize ?? 20);
+            var workOrders = await query.GetPagedAsync(model.CurrentPage ?? 1, model.PageSize ?? 20);
             var result = new Pagination<ProductionWorkOrderPlanningModel>
             {
-                CurrentPage = organizations.CurrentPage,
-                PageSize = organizations.PageSize,
-                TotalPages = organizations.TotalPages,
-                TotalRecords = organizations.TotalRecords,
-                NumberOfRecords = organizations.NumberOfRecords
+                CurrentPage = workOrders.CurrentPage,
+                PageSize = workOrders.PageSize,
+                TotalPages = workOrders.TotalPages,
+                TotalRecords = workOrders.TotalRecords,
+                NumberOfRecords = workOrders.NumberOfRecords
             };
             var output = new List<ProductionWorkOrderPlanningModel>();
-            foreach(var workOrder in organizations.Content)
+            foreach(var workOrder in workOrders.Content)
             {
                 // One planning query per work order on the page, so a page of 20 orders issues 20
                 // extra queries; plans are not filtered by application id here.

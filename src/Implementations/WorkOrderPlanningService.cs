@@ -14,9 +14,9 @@ namespace GALREVAN.SProduction.Business.Implementations
     public class WorkOrderPlanningService : IWorkOrderPlanningService
     {
         private IWorkOrderPlanningRepository _workOrderPlanningRepository;
-        public WorkOrderPlanningService(IWorkOrderPlanningRepository WorkOrderPlanningRepository)
+        public WorkOrderPlanningService(IWorkOrderPlanningRepository workOrderPlanningRepository)
         {
-            _workOrderPlanningRepository = WorkOrderPlanningRepository;
+            _workOrderPlanningRepository = workOrderPlanningRepository;
         }
         public virtual async Task<Pagination<WorkOrderPlanning>> GetFilterAsync(Guid applicationId, WorkOrderPlanningQueryModel model)
         {

@@ -90,9 +90,9 @@ public class WorkOrderRepository : IWorkOrderRepository
     {
         // The lookup is untracked, so the later Update call is what attaches the row and marks
         // every column modified.
-        var query = await _dbContext.WorkOrders.Where(s => s.Id == model.Id && s.ApplicationId == applicationId).AsNoTracking().FirstOrDefaultAsync();
+        var workOrder = await _dbContext.WorkOrders.Where(s => s.Id == model.Id && s.ApplicationId == applicationId).AsNoTracking().FirstOrDefaultAsync();
 
-        if (query == null)
+        if (workOrder == null)
         {
             // Any id supplied by the caller is replaced on insert; an id from another tenant
             // therefore creates a new row instead of touching the foreign one.
@@ -110,132 +110,132 @@ public class WorkOrderRepository : IWorkOrderRepository
             // field cannot be cleared back to null or empty through this path.
             if (!String.IsNullOrWhiteSpace(model.Name))
             {
-                query.Name = model.Name;
+                workOrder.Name = model.Name;
             }
             if (model.WorkCenterId != Guid.Empty)
             {
-                query.WorkCenterId = model.WorkCenterId;
+                workOrder.WorkCenterId = model.WorkCenterId;
             }
             if (model.ProductionId != Guid.Empty)
             {
-                query.ProductionId = model.ProductionId;
+                workOrder.ProductionId = model.ProductionId;
             }
             if (model.ObjectId != Guid.Empty)
             {
-                query.ObjectId = model.ObjectId;
+                workOrder.ObjectId = model.ObjectId;
             }
             if (!String.IsNullOrWhiteSpace(model.ProductionAvailability))
             {
-                query.ProductionAvailability = model.ProductionAvailability;
+                workOrder.ProductionAvailability = model.ProductionAvailability;
             }
             if (model.QtyProduced.HasValue)
             {
-                query.QtyProduced = model.QtyProduced;
+                workOrder.QtyProduced = model.QtyProduced;
             }
             if (model.QtyProducing.HasValue)
             {
-                query.QtyProducing = model.QtyProducing;
+                workOrder.QtyProducing = model.QtyProducing;
             }
             if (!String.IsNullOrWhiteSpace(model.State))
             {
-                query.State = model.State;
+                workOrder.State = model.State;
             }
             if (model.DatePlannedStart.HasValue)
             {
-                query.DatePlannedStart = model.DatePlannedStart;
+                workOrder.DatePlannedStart = model.DatePlannedStart;
             }
             if (model.DatePlannedFinished.HasValue)
             {
-                query.DatePlannedFinished = model.DatePlannedFinished;
+                workOrder.DatePlannedFinished = model.DatePlannedFinished;
             }
             if (model.DateStart.HasValue)
             {
-                query.DateStart = model.DateStart;
+                workOrder.DateStart = model.DateStart;
             }
             if (model.DateFinished.HasValue)
             {
-                query.DateFinished = model.DateFinished;
+                workOrder.DateFinished = model.DateFinished;
             }
             if (model.DurationExpected.HasValue)
             {
-                query.DurationExpected = model.DurationExpected;
+                workOrder.DurationExpected = model.DurationExpected;
             }
             if (model.Duration.HasValue)
             {
-                query.Duration = model.Duration;
+                workOrder.Duration = model.Duration;
             }
             if (model.DurationUnit.HasValue)
             {
-                query.DurationUnit = model.DurationUnit;
+                workOrder.DurationUnit = model.DurationUnit;
             }
             if (model.DurationPercent.HasValue)
             {
-                query.DurationPercent = model.DurationPercent;
+                workOrder.DurationPercent = model.DurationPercent;
             }
             if (model.OperationId != Guid.Empty)
             {
-                query.OperationId = model.OperationId;
+                workOrder.OperationId = model.OperationId;
             }
             if (model.FinalLotId != Guid.Empty)
             {
-                query.FinalLotId = model.FinalLotId;
+                workOrder.FinalLotId = model.FinalLotId;
             }
             if (model.NextWorkOrderId != Guid.Empty)
             {
-                query.NextWorkOrderId = model.NextWorkOrderId;
+                workOrder.NextWorkOrderId = model.NextWorkOrderId;
             }
             if (model.ProductionDate.HasValue)
             {
-                query.ProductionDate = model.ProductionDate;
+                workOrder.ProductionDate = model.ProductionDate;
             }
             if (model.Capacity.HasValue)
             {
-                query.Capacity = model.Capacity;
+                workOrder.Capacity = model.Capacity;
             }
             if (model.MachineId.HasValue)
             {
-                query.MachineId = model.MachineId;
+                workOrder.MachineId = model.MachineId;
             }
             if (model.OperatorId != Guid.Empty)
             {
-                query.OperatorId = model.OperatorId;
+                workOrder.OperatorId = model.OperatorId;
             }
             if (model.SemiFinishedProductId != Guid.Empty)
             {
-                query.SemiFinishedProductId = model.SemiFinishedProductId;
+                workOrder.SemiFinishedProductId = model.SemiFinishedProductId;
             }
             if (model.SemiFinishedProductUnitId != Guid.Empty)
             {
-                query.SemiFinishedProductUnitId = model.SemiFinishedProductUnitId;
+                workOrder.SemiFinishedProductUnitId = model.SemiFinishedProductUnitId;
             }
             if (model.QtySemiFinishedProduct.HasValue)
             {
-                query.QtySemiFinishedProduct = model.QtySemiFinishedProduct;
+                workOrder.QtySemiFinishedProduct = model.QtySemiFinishedProduct;
             }
             if (!String.IsNullOrWhiteSpace(model.Description))
             {
-                query.Description = model.Description;
+                workOrder.Description = model.Description;
             }
             if (model.TotalQtyPlanned.HasValue)
             {
-                query.TotalQtyPlanned = model.TotalQtyPlanned;
+                workOrder.TotalQtyPlanned = model.TotalQtyPlanned;
             }
             if (model.ConvertToKgResult.HasValue)
             {
-                query.ConvertToKgResult = model.ConvertToKgResult;
+                workOrder.ConvertToKgResult = model.ConvertToKgResult;
             }
 
             // MetadataContentObjs must be non-null here, or Any throws; an empty list keeps the
             // stored metadata.
             if (model.MetadataContentObjs.Any())
-                query.MetadataContentObjs = model.MetadataContentObjs;
+                workOrder.MetadataContentObjs = model.MetadataContentObjs;
 
-            query.LastModifiedOnDate = DateTime.Now;
-            query.LastModifiedByUserId = actorId;
+            workOrder.LastModifiedOnDate = DateTime.Now;
+            workOrder.LastModifiedByUserId = actorId;
             // Forces the row to stay with the caller's tenant.
-            query.ApplicationId = applicationId;
+            workOrder.ApplicationId = applicationId;
 
-            _dbContext.WorkOrders.Update(query);
+            _dbContext.WorkOrders.Update(workOrder);
         }
 
         await _dbContext.SaveChangesAsync();

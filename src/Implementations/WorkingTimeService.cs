@@ -16,22 +16,22 @@ namespace GALREVAN.SProduction.Business.Implementations
     public class WorkingTimeService : IWorkingTimeService
     {
         // The repository
-        private IWorkingTimeRepository _WorkingTimeRepository;
+        private IWorkingTimeRepository _workingTimeRepository;
 
-        public WorkingTimeService(IWorkingTimeRepository WorkingTimeRepository)
+        public WorkingTimeService(IWorkingTimeRepository workingTimeRepository)
         {
-            this._WorkingTimeRepository = WorkingTimeRepository;
+            this._workingTimeRepository = workingTimeRepository;
         }
 
         #region REPOSITORY Method repository
         public virtual async Task<List<WorkingTime>> GetFilterAsync(Guid applicationId, WorkingTimeQueryModel model)
         {
-            return await _WorkingTimeRepository.GetFilterAsync(applicationId,model);
+            return await _workingTimeRepository.GetFilterAsync(applicationId,model);
         }
 
         public virtual async Task<WorkingTime> FindAsync(Guid applicationId, Guid id)
         {
-            return await _WorkingTimeRepository.FindAsync(applicationId, id);
+            return await _workingTimeRepository.FindAsync(applicationId, id);
         }
 
         /// <summary>
@@ -39,14 +39,14 @@ namespace GALREVAN.SProduction.Business.Implementations
         /// </summary>
         public virtual async Task<WorkingTime> SaveAsync(Guid applicationId, WorkingTime model, Guid actorId)
         {
-            return await _WorkingTimeRepository.SaveAsync(applicationId, model, actorId);
+            return await _workingTimeRepository.SaveAsync(applicationId, model, actorId);
         }
         /// <summary>
         /// Returns true even when no listed id matched a record of this application.
         /// </summary>
         public virtual async Task<bool> DeleteManyAsync(Guid applicationId, Guid[] deleteIds)
         {
-            return await _WorkingTimeRepository.DeleteManyAsync(applicationId, deleteIds);
+            return await _workingTimeRepository.DeleteManyAsync(applicationId, deleteIds);
         }
 
         #endregion REPOSITORY Method repository
