@@ -304,13 +304,13 @@ namespace GALREVAN.SProduction.Business.Implementations
 
             var productions = _dbContext.Productions.AsNoTracking()
                 .Where(x => x.ApplicationId == applicationId && x.ProductionMasterId == productionMasterId).ToList();
-            var rowsByProduction = new Dictionary<Guid, List<TempClass>>();
+            var rowsByProduction = new Dictionary<Guid, List<WorkCenterBomLineModel>>();
             foreach (var production in productions)
             {
                 rowsByProduction[production.Id] = (from line in _dbContext.BomTempLines.Where(x => x.BomTempId == production.BomTempId)
                     join step in _dbContext.RoutingWorkcenters on line.OperationId equals step.Id
                     join workCenter in _dbContext.WorkCenters on step.WorkCenterId equals workCenter.Id
-                    select new TempClass
+                    select new WorkCenterBomLineModel
                     {
                         WorkCenterId = workCenter.Id,
                         WorkCenterName = workCenter.Name,

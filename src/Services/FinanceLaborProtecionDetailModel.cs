@@ -33,7 +33,7 @@ namespace GALREVAN.SProduction.Business.Services
     /// Flat row shape that links a work center to an object and its attribute value, with the BOM
     /// quantity.
     /// </summary>
-    public class TempClass
+    public class WorkCenterBomLineModel
     { 
         public Guid WorkCenterId { get; set; }
         public string WorkCenterName { get; set; }
