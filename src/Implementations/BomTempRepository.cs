@@ -57,9 +57,8 @@ namespace GALREVAN.SProduction.Business.Implementations
             var sort = QueryUtils.FormatSortInput(model.Sort);
 
             // Defaults are page 1 with 20 rows per page when either value is not supplied.
-            var response = await query
+            return await query
                 .GetPagedAsync(model.CurrentPage ?? 1, model.PageSize ?? 20, sort);
-            return response;
         }
 
         /// <summary>

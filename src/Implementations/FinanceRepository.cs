@@ -226,7 +226,6 @@ namespace GALREVAN.SProduction.Business.Implementations
             var query = _dbContext.FinanceDetails.Where(s => s.FinanceId == entity.Id);
             _dbContext.FinanceDetails.RemoveRange(query);
 
-            var index = 1;
             foreach (var financeDetail in model.FinanceDetails)
             {
                 financeDetail.Id = Guid.NewGuid();
@@ -236,8 +235,6 @@ namespace GALREVAN.SProduction.Business.Implementations
                 financeDetail.CreatedOnDate = DateTime.Now;
                 financeDetail.LastModifiedOnDate = DateTime.Now;
                 financeDetail.LastModifiedByUserId = actorId;
-
-                index++;
             }
 
             await _dbContext.FinanceDetails.AddRangeAsync(model.FinanceDetails);
@@ -267,7 +264,7 @@ namespace GALREVAN.SProduction.Business.Implementations
 
             InvalidCache(applicationId);
 
-            return await Task.FromResult(true);
+            return true;
         }
 
         public async Task<List<int>> GetListTreeFinanceVersion(Guid applicationId, int year)
@@ -434,7 +431,7 @@ namespace GALREVAN.SProduction.Business.Implementations
                     existRecord.LastModifiedOnDate = DateTime.Now;
                     existRecord.WorkflowState = model.WorkflowState;
                     existRecord.WorkflowStatus = model.WorkflowStatus;
-                    await Task.Run(() => _dbContext.Finances.Update(existRecord));
+                    _dbContext.Finances.Update(existRecord);
                     await _dbContext.SaveChangesAsync();
                     transaction.Commit();
 
@@ -485,7 +482,7 @@ namespace GALREVAN.SProduction.Business.Implementations
                             Total = item.Sum(x=>x.TotalCost),
                             Children = item.GroupBy(x => new { ObjectId = x.ObjectId,BomQty = x.BomQty,ObjectAttributeValueQty = x.ObjectAttributeValueQty }).Select(x =>
                             {
-                                var newItemChildren = new FinanceLaborProtectionChildrenModel()
+                                return new FinanceLaborProtectionChildrenModel()
                                 {
                                     Name = x.FirstOrDefault().ObjectName,
                                     TotalAllocation = x.Sum(s=>s.WorkOrderPlanningQty),
@@ -496,7 +493,6 @@ namespace GALREVAN.SProduction.Business.Implementations
                                     UnitPrice = x.FirstOrDefault().UnitPrice,
                                     TotalMoney = Convert.ToDecimal(x.FirstOrDefault().UnitPrice) *  x.Sum(s=>s.WorkOrderPlanningQty) *  x.FirstOrDefault().BomQty*  x.FirstOrDefault().ObjectAttributeValueQty *  x.FirstOrDefault().Capacity
                                 };
-                                return newItemChildren;
                             }).OrderBy(x=>x.Name).ToList()
                         };
                         response.Add(newItem);

@@ -71,11 +71,10 @@ namespace GALREVAN.SProduction.Business.Implementations
         public virtual async Task<IEnumerable<NoteBook>> ListAllAsync(Guid applicationId)
         {
             var cacheKey = this.BuildCacheKey(applicationId);
-            var entities = await _cacheService.GetOrCreate(cacheKey, async () =>
+            return await _cacheService.GetOrCreate(cacheKey, async () =>
             {
                 return await _dbContext.NoteBooks.Where(s => s.ApplicationId.Equals(applicationId)).ToListAsync();
             });
-            return entities;
         }
 
         public virtual async Task<NoteBookModel> FindAsync(Guid applicationId, Guid id)

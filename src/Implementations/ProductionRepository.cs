@@ -94,7 +94,7 @@ namespace GALREVAN.SProduction.Business.Implementations
             var order = QueryUtils.FormatSortInput(model.Sort);
 
             // CurrentPage defaults to 1 and PageSize to 20 when they are not given.
-            return await query.GetPagedOrderAsync((int)(model.CurrentPage ?? 1), model.PageSize ?? 20, order);
+            return await query.GetPagedOrderAsync(model.CurrentPage ?? 1, model.PageSize ?? 20, order);
         }
 
         /// <summary>

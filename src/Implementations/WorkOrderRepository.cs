@@ -48,10 +48,8 @@ public class WorkOrderRepository : IWorkOrderRepository
         var sortInput = QueryUtils.FormatSortInput(model.Sort);
 
 
-        var list = await query
+        return await query
            .GetPagedOrderAsync(model.CurrentPage ?? 1, model.PageSize ?? 20, sortInput);
-
-        return list;
     }
 
     /// <summary>
@@ -73,12 +71,10 @@ public class WorkOrderRepository : IWorkOrderRepository
     /// </summary>
     public virtual async Task<WorkOrder> FindAsync(Guid applicationId, Guid id)
     {
-        var item = _dbContext.WorkOrders
+        return _dbContext.WorkOrders
                 .Where(s => s.ApplicationId == applicationId && s.Id == id)
                 .AsNoTracking()
                  .FirstOrDefault();
-
-        return item;
     }
 
     /// <summary>

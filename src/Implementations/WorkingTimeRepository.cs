@@ -57,10 +57,9 @@ namespace GALREVAN.SProduction.Business.Implementations
             // Results are always ordered by working date, so the requested sort has no effect on
             // the order returned.
             QueryUtils.FormatSortInput(model.Sort);
-            var source = await query
+            return await query
                 .OrderBy(s => s.WorkingDate)
                 .ToListAsync();
-            return source;
         }
 
         /// <summary>
@@ -72,21 +71,17 @@ namespace GALREVAN.SProduction.Business.Implementations
             var cacheKey = BuildCacheKey(applicationId);
             return await _cacheService.GetOrCreate(cacheKey, async () =>
             {
-                var data = await _dbContext.WorkingTimes
+                return await _dbContext.WorkingTimes
                     .Where(s => s.ApplicationId.Equals(applicationId))
                     .ToListAsync();
-
-                return data;
             });
         }
 
         public virtual async Task<WorkingTime> FindAsync(Guid applicationId, Guid id)
         {
-            var res = _dbContext.WorkingTimes
+            return _dbContext.WorkingTimes
                 .Where(s => s.ApplicationId == applicationId && s.Id == id)
                 .FirstOrDefault();
-
-            return res;
         }
         #endregion
 
